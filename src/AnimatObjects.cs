@@ -27,6 +27,14 @@ public class AnimatObjects : MonoBehaviour
     /// </summary>
     void Start()
     {
+        // The scale read here is the target of every blink tween, so it is read before the
+        // effects start.
+        this.xValue = this.gameObject.transform.localScale.x;
+        this.zValue = this.gameObject.transform.localScale.z;
+        this.yValue = this.gameObject.transform.localScale.y;
+
+        blinkObject = this.gameObject.GetComponent<MeshRenderer>();// for blinking cones lights
+
         if (blinking == true) // for blinking cones light
         {
             BlinkingObject();
@@ -41,14 +49,6 @@ public class AnimatObjects : MonoBehaviour
         {
             AnimateUpDown();
         }
-
-        // The scale read here is the target of later blink tweens. blinkObject is first used only
-        // in a tween callback at least 0.2 s after Start, so it is assigned by then.
-        this.xValue = this.gameObject.transform.localScale.x;
-        this.zValue = this.gameObject.transform.localScale.z;
-        this.yValue = this.gameObject.transform.localScale.y;
-
-        blinkObject = this.gameObject.GetComponent<MeshRenderer>();// for blinking cones lights
     }
 
     //for blinking cone lights

@@ -239,6 +239,15 @@ public class Buildozer : MonoBehaviour
         }
     }
 
+    // One pulse of the button, as Mixture.BlinkingButton pulses its own.
+    void AnimateButton()
+    {
+        animatObject.transform.DOScale(0.9f, 0.5f).OnComplete(() =>
+        {
+            animatObject.transform.DOScale(1f, 0.5f);
+        });
+    }
+
     public IEnumerator Normal()
     {
         yield return new WaitForSeconds(6f);

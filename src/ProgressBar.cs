@@ -1,0 +1,36 @@
+using UnityEngine;
+
+/// <summary>
+/// The level's progress. Progress(100) is one of totalTasks done; the fill's local X scale shows
+/// the share done, and reaching 100 % completes the level once.
+/// </summary>
+public class ProgressBar : MonoBehaviour
+{
+    public int totalTasks = 1;
+    public Transform fill;
+    float done;
+    bool completed;
+
+    public void Progress(float value)
+    {
+        done += value;
+        if (done > 100f * totalTasks)
+        {
+            done = 100f * totalTasks;
+        }
+        fill.localScale = new Vector3(done / totalTasks / 100f, fill.localScale.y, fill.localScale.z);
+        if (done >= 100f * totalTasks && !completed)
+        {
+            completed = true;
+            FindObjectOfType<GameManager>().LevelComplete();
+        }
+    }
+
+    /// <summary>
+    /// End of the final animation: fills the bar and completes the level.
+    /// </summary>
+    public void HappyEnding()
+    {
+        Progress(100f * totalTasks);
+    }
+}
