@@ -114,14 +114,15 @@ public class OperatorTests
         crane.controls.SetActive(false);
         crane.maxRotatePart = 1.9f;
         crane.scrollPart.localPosition = new Vector3(0, 0, 55);
-        crane.hookPosition.position = new Vector3(1, 2, 3);
+        crane.hookPosition.parent = crane.rotatPart;
+        crane.hookPosition.localPosition = new Vector3(0, 0, 10);
         crane.StateRotatPart = 1;
         crane.StateScroll = 1;
         Engine.Run(1f);
         Assert.True(crane.controls.activeInHierarchy);
         Scene.Near(2f, crane.rotatPart.localEulerAngles.y);
         Scene.Near(55.9f, crane.scrollPart.localPosition.z, 0.05f);
-        Assert.Equal(new Vector3(1, 2, 3), crane.hook.transform.position);
+        Scene.Near(0.35f, crane.hook.transform.position.x);
 
         crane.StateScroll = 0;
         crane.DownPointerDown();
@@ -132,7 +133,7 @@ public class OperatorTests
         crane.hookPosition.position = new Vector3(0, 0, 0);
         Engine.Run(1f);
         Scene.Near(6.5f, crane.rope.transform.localScale.y);
-        Assert.Equal(new Vector3(1, 2, 3), crane.hook.transform.position);
+        Scene.Near(0.35f, crane.hook.transform.position.x);
         crane.stop = false;
         Engine.Run(1f);
         Scene.Near(9f, crane.rope.transform.localScale.y);

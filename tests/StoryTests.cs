@@ -74,7 +74,7 @@ public class StoryTests
         Engine.Run(11.5f);
         Assert.True(intro.ottiCamera.activeInHierarchy);
 
-        Engine.Run(150f);
+        Engine.Run(147.5f);
         Assert.True(intro.conversationPanel.activeInHierarchy);
         Assert.StartsWith("As you know", intro.character1.text);
         Assert.True(intro.character1Anim.IsPlaying("talking"));

@@ -64,9 +64,10 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
-        public bool isPlaying;
 
-        public void Play() => isPlaying = true;
+        public void Play()
+        {
+        }
 
         public void PlayOneShot(AudioClip clip)
         {
