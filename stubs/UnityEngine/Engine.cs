@@ -74,8 +74,9 @@ namespace UnityEngine
             var behaviours = objects.SelectMany(g => g.components).OfType<MonoBehaviour>().ToList();
             foreach (var behaviour in behaviours.Where(b => !started.Contains(b)))
             {
-                if (Receives(behaviour) && started.Add(behaviour))
+                if (Receives(behaviour))
                 {
+                    started.Add(behaviour);
                     Call(behaviour, "Start", null);
                 }
             }
@@ -107,7 +108,10 @@ namespace UnityEngine
                     {
                         invokes.Remove(invocation);
                     }
-                    invocation.at += invocation.rate;
+                    else
+                    {
+                        invocation.at += invocation.rate;
+                    }
                     if (!Call(invocation.owner, invocation.method, null))
                     {
                         Console.Error.WriteLine($"Trying to Invoke method: {invocation.owner.GetType().Name}.{invocation.method} couldn't be called.");
