@@ -13,13 +13,14 @@ public class ProgressBar : MonoBehaviour
 
     public void Progress(float value)
     {
+        float full = 100f * totalTasks;
         done += value;
-        if (done > 100f * totalTasks)
+        if (done > full)
         {
-            done = 100f * totalTasks;
+            done = full;
         }
-        fill.localScale = new Vector3(done / totalTasks / 100f, fill.localScale.y, fill.localScale.z);
-        if (done >= 100f * totalTasks && !completed)
+        fill.localScale = new Vector3(done / full, fill.localScale.y, fill.localScale.z);
+        if (done >= full && !completed)
         {
             completed = true;
             FindObjectOfType<GameManager>().LevelComplete();
