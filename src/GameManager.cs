@@ -10,11 +10,12 @@ public class GameManager : MonoBehaviour
     public GameObject levelCompletePanel;
 
     /// <summary>
-    /// The blink panel stays up 3 s; callers switch their views 1.5 s in, while it covers the screen.
+    /// The blink panel stays up 3 s from the last call; callers switch their views 1.5 s in, while it covers the screen.
     /// </summary>
     public void BlinkingScreen()
     {
         blinkPanel.SetActive(true);
+        CancelInvoke("HideBlink");
         Invoke("HideBlink", 3f);
     }
 

@@ -100,8 +100,8 @@ public class MakingStructure : MonoBehaviour
     public void StopWorking()
     {
         // After the fourth structure the highlight stays hidden, since no further building
-        // follows.
-        if (count < 4)
+        // follows; count is incremented only after this call.
+        if (count < 3)
         {
             highLightedCube.SetActive(true);
         }

@@ -102,6 +102,8 @@ public class StoryTests
     {
         var manager = Scene.Level(2);
         manager.BlinkingScreen();
+        Engine.Run(2f);
+        manager.BlinkingScreen();
         Engine.Run(2.98f);
         Assert.True(manager.blinkPanel.activeInHierarchy);
         Engine.Run(0.04f);

@@ -179,6 +179,7 @@ public class WorkTests
             Scene.Near(99.9f, parts.localPosition.x, 0.05f);
             Scene.Near((i + 1) / 4f, bar.fill.localScale.x);
             Assert.True(maker.chaAnim[1].IsPlaying("idle"));
+            Assert.Equal(i < 3, maker.highLightedCube.activeInHierarchy);
             Assert.True(maker.pickingStructures[i + 1].GetComponent<BoxCollider>().enabled);
         }
         Assert.True(manager.blinkPanel.activeInHierarchy);
