@@ -139,7 +139,7 @@ public class PalletJack : MonoBehaviour
             {
                 myObject.transform.parent = other.transform;
                 myObject.GetComponent<BoxCollider>().enabled = false;
-                myObject.transform.DORotate(new Vector3(loaderPlacePos.transform.eulerAngles.x, loaderPlacePos.transform.eulerAngles.y, loaderPlacePos.transform.eulerAngles.z), 2);
+                myObject.transform.DORotate(loaderPlacePos.transform.eulerAngles, 2);
                 myObject.transform.DOMove(loaderPlacePos.transform.position, 1f).OnComplete(() => {
                                                                                                 // Levels 9 and 3 do not switch to the loader after
                                                                                                 // the handover.
