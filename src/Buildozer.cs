@@ -143,8 +143,9 @@ public class Buildozer : MonoBehaviour
     // for unload
     public void UnloadFront()
     {
-        // Ignored unless a load is held, so totalObjects drops once per completed scoop.
-        if (load)
+        // Ignored unless a load is held and not already being dumped (isStart is cleared when the
+        // dump starts), so totalObjects drops once per completed scoop.
+        if (load && isStart)
         {
             totalObjects -= 1;
             this.gameObject.GetComponent<RCC_CarControllerV3>().canControl = false;

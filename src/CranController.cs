@@ -80,7 +80,7 @@ public class CranController : MonoBehaviour {
                     // The trolley travels at 5 units/s between local Z 4 and 55.86.
                     if (scrollPart.transform.localPosition.z >= 55.86)
                     {
-                        return;
+                        break;
                     }
                     scrollPart.transform.Translate(Vector3.forward * Time.deltaTime * 5);
                     break;
@@ -88,7 +88,7 @@ public class CranController : MonoBehaviour {
                 case -1:
                     if (scrollPart.transform.localPosition.z <= 4)
                     {
-                        return;
+                        break;
                     }
                     scrollPart.transform.Translate(-Vector3.forward * Time.deltaTime * 5);
                     break;

@@ -99,8 +99,8 @@ public class ExcavatorControl : MonoBehaviour
                 PickSand();
             }
 
-            //pick sand and drop only
-            else if(Preferences.Instance.Level == 4)
+            //pick sand and drop only, while lowered
+            else if(Preferences.Instance.Level == 4 && pickNow)
             {
                 PickSand();
             }

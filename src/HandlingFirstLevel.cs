@@ -34,7 +34,7 @@ public class HandlingFirstLevel : MonoBehaviour
     {
         Invoke("TankCamera", 10);
         // Ticks once per second from start. At 170 ticks (about 170 s) the cutscene ends and the
-        // tick is cancelled.
+        // tick and the camera turns are cancelled.
         InvokeRepeating("Counting", 0, 1);
         allControls.SetActive(false);
         skipPannel.SetActive(true);
@@ -50,6 +50,9 @@ public class HandlingFirstLevel : MonoBehaviour
             // Each transition starts the blink, then switches 1.5 s later.
             Invoke("SwitchToConversation", 1.5f);
             CancelInvoke("Counting");
+            CancelInvoke("TankCamera");
+            CancelInvoke("OttiCamera");
+            CancelInvoke("SwitchCameras");
         }
     }
     void OttiCamera()

@@ -43,7 +43,7 @@ public class Hook : MonoBehaviour
             isPick = true;
             placingObject.gameObject.transform.DOMove(pickObjectPos.transform.position, 0.5f);
         }
-        if(other.gameObject.name == "Position")
+        if(other.gameObject.name == "Position" && isPick)
         {
             if (Preferences.Instance.Level == 10)
             {
@@ -63,14 +63,14 @@ public class Hook : MonoBehaviour
 
             }
             // The target pose is read before the marker is destroyed. The tween end values are
-            // captured now.
+            // captured now, and so is the placed object, as the next pickup may come within 1 s.
             Transform childNow = other.transform.GetChild(0).transform;
             Destroy(other.gameObject);
+            GameObject placedObject = placingObject;
             placingObject.transform.DOMove(childNow.transform.position,1);
             placingObject.transform.DOScale(1, 1);
             placingObject.transform.DORotate(childNow.transform.rotation.eulerAngles, 1).OnComplete(() => {
-                placingObject.GetComponent<BoxCollider>().enabled = true;
-                placingObject = null;
+                placedObject.GetComponent<BoxCollider>().enabled = true;
 
                 // After the seventh placement, the second task appears 1.5 s later.
                 count++;
@@ -81,6 +81,7 @@ public class Hook : MonoBehaviour
                 }
             });
             FindObjectOfType<ProgressBar>().Progress(100);
+            placingObject = null;
             isPick = false;
         }
     }

@@ -126,8 +126,7 @@ public class MobileCran : MonoBehaviour
                 cranRod.transform.localScale = new Vector3(cranRod.transform.localScale.x, normIn, cranRod.transform.localScale.z);
                 break;
             case -1:
-                // The return here skips the rope handling below for this step too.
-                if (yAxis <= 0.3210275f) return;
+                if (yAxis <= 0.3210275f) break;
                 yAxis -= 0.05f;
                 float norm = Mathf.Abs(0f - yAxis);
                 cranRod.transform.localScale = new Vector3(cranRod.transform.localScale.x, norm, cranRod.transform.localScale.z);

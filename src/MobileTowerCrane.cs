@@ -53,9 +53,8 @@ public class MobileTowerCrane : MonoBehaviour
         {
             hook.transform.position = followPoint.transform.position;
             hook.transform.rotation = followPoint.transform.rotation;
-            // Builds a quaternion with w set to 0 from the y component only; its effect depends on
-            // how Unity normalizes it.
-            rope.transform.rotation = new Quaternion(0, rope.transform.rotation.y, 0, 0);
+            // Keeps only the y and w components, so the rope hangs straight and turns with the body.
+            rope.transform.rotation = new Quaternion(0, rope.transform.rotation.y, 0, rope.transform.rotation.w);
             switch (StateBody)
             {//Body
                 case ( int )1:

@@ -111,6 +111,8 @@ public class PalletJack : MonoBehaviour
         {
             gameObject.GetComponent<RCC_CarControllerV3>().canControl = false;
             myObject = other.gameObject;
+            // Kept for the tween callback, as myObject is cleared on reaching the loader or truck.
+            GameObject pickedObject = myObject;
             myObject.GetComponent<BoxCollider>().enabled = false;
             myObject.transform.DORotate(new Vector3(objectPos.transform.eulerAngles.x, objectPos.transform.eulerAngles.y, objectPos.transform.eulerAngles.z), 1f);
             // Driving is locked while the piece moves to the forks; only then is it parented to
@@ -118,10 +120,10 @@ public class PalletJack : MonoBehaviour
             myObject.transform.DOMove(objectPos.transform.position, 1f).OnComplete(() => {
                                                                                        {
                                                                                            gameObject.GetComponent<RCC_CarControllerV3>().canControl = true;
-                                                                                           myObject.transform.parent = lifter.transform;
-                                                                                           if (myObject.transform.Find("Arrow"))
+                                                                                           pickedObject.transform.parent = lifter.transform;
+                                                                                           if (pickedObject.transform.Find("Arrow"))
                                                                                            {
-                                                                                               myObject.transform.Find("Arrow").gameObject.SetActive(false);
+                                                                                               pickedObject.transform.Find("Arrow").gameObject.SetActive(false);
                                                                                            }
                                                                                            moveUp = true;
                                                                                            moveDown = false;

@@ -44,6 +44,8 @@ public class DriverTests
         Assert.True(Scene.Controls(dozer.gameObject));
         dozer.UnloadFront();
         Assert.Equal(3, dozer.totalObjects);
+        dozer.UnloadFront();
+        Assert.Equal(3, dozer.totalObjects);
         Engine.Run(2.02f);
         Assert.Equal("Fill up the area", Scene.Story());
         Assert.False(dozer.container1.activeInHierarchy);

@@ -57,6 +57,7 @@ public class OperatorTests
         Engine.Run(0.02f);
         Assert.False(excavator.operatingControls.activeInHierarchy);
         excavator.gameObject.SendMessage("OnTriggerStay", sand);
+        excavator.gameObject.SendMessage("OnTriggerEnter", sand);
         Assert.False(excavator.picked);
 
         excavator.StateHand = -1;
@@ -250,6 +251,7 @@ public class OperatorTests
         hook.level10SecondPos.SetActive(false);
         hook.secondPlacingObjects.SetActive(false);
         hook.pickObjectPos.transform.position = new Vector3(0, -1, 0);
+        hook.gameObject.SendMessage("OnTriggerEnter", Scene.Object("Position").GetComponent<BoxCollider>());
         for (int i = 1; i <= 7; i++)
         {
             var piece = Scene.Object("Piece", "PickAble");
