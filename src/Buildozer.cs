@@ -123,7 +123,7 @@ public class Buildozer : MonoBehaviour
             this.gameObject.GetComponent<RCC_CarControllerV3>().canControl = false;
             handMesh.SetActive(true);
             isStart = true;
-            GameObject temP = Instantiate(loadParticles, other.transform.position, Quaternion.identity) as GameObject;
+            GameObject temP = Instantiate(loadParticles, other.transform.position, Quaternion.identity);
             Destroy(temP,5f);
             // The scooped pile disappears after 1 s, while the front is still rotating.
             Destroy(other.gameObject, 1f);
@@ -154,7 +154,7 @@ public class Buildozer : MonoBehaviour
             hand.transform.DOLocalRotate(new Vector3(handAngleMax, 0f, 0f), 2f).OnComplete(() =>
             {
                 this.gameObject.GetComponent<RCC_CarControllerV3>().canControl = true;
-                GameObject tempPAaricles = Instantiate(unloadParticles, hand.transform.position, hand.transform.rotation) as GameObject; //unload particles 
+                GameObject tempPAaricles = Instantiate(unloadParticles, hand.transform.position, hand.transform.rotation); //unload particles 
                 tempPAaricles.transform.parent = hand.transform;
                 tempPAaricles.transform.localPosition = new Vector3(0, 0, 0.85f);
                 Destroy(tempPAaricles, 5f);

@@ -22,8 +22,8 @@ public class Bullet : MonoBehaviour
             audioSource.PlayOneShot(blastSound);
             // The hit object is destroyed at once. The spawned wall and blast effects clean up
             // after 5 and 6 s.
-            GameObject tempwall = Instantiate(breakWallPrefab, other.transform.position, Quaternion.identity) as GameObject;
-            GameObject temp = Instantiate(blastPrefab, other.transform.position, Quaternion.identity) as GameObject;
+            GameObject tempwall = Instantiate(breakWallPrefab, other.transform.position, Quaternion.identity);
+            GameObject temp = Instantiate(blastPrefab, other.transform.position, Quaternion.identity);
             Destroy(tempwall, 5);
             Destroy(temp, 6);
             Destroy(other.gameObject);

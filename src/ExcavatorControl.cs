@@ -145,7 +145,7 @@ public class ExcavatorControl : MonoBehaviour
 
     void PickSand(GameObject other)
     {
-        GameObject temp = Instantiate(sandParticles, other.transform.position, Quaternion.identity) as GameObject;
+        GameObject temp = Instantiate(sandParticles, other.transform.position, Quaternion.identity);
         Destroy(temp, 3f);
         sandInhand.SetActive(true);
         picked = true;
@@ -164,7 +164,7 @@ public class ExcavatorControl : MonoBehaviour
             //drop sand only
             if (Preferences.Instance.Level == 2 || Preferences.Instance.Level == 4)
             {
-                GameObject temp1 = Instantiate(sandParticles, sandInhand.transform.position, Quaternion.identity) as GameObject;
+                GameObject temp1 = Instantiate(sandParticles, sandInhand.transform.position, Quaternion.identity);
                 Destroy(temp1, 3f);
                 sandInhand.SetActive(false);
                 // Every drop in levels 2 and 4 reports 100 to the progress bar.

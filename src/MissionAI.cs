@@ -67,7 +67,7 @@ public class MissionAI : MonoBehaviour
         if (Preferences.Instance.Level != 1)
         {
             ShowBriefening();
-            txtStory.text = levelStory.ToString();
+            txtStory.text = levelStory;
         }
     }
 

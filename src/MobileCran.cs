@@ -100,7 +100,7 @@ public class MobileCran : MonoBehaviour
 
         switch (StateBody)
         {//Body
-            case ( int )1:
+            case 1:
                 angle = body.transform.localEulerAngles.y;
                 // Euler angles come back as 0 to 360; values above 180 are mapped to negative so
                 // they compare with the min and max limits, e.g. 350 becomes -10.
@@ -118,7 +118,7 @@ public class MobileCran : MonoBehaviour
 
         switch (StateLBow)
         {//Lower Bow
-            case ( int )1:
+            case 1:
                 // Extending has no upper bound, so the rod grows as long as the button is held;
                 // retracting stops at the starting value.
                 yAxis += 0.05f;

@@ -57,7 +57,7 @@ public class MobileTowerCrane : MonoBehaviour
             rope.transform.rotation = new Quaternion(0, rope.transform.rotation.y, 0, rope.transform.rotation.w);
             switch (StateBody)
             {//Body
-                case ( int )1:
+                case 1:
                     angle = body.transform.localEulerAngles.y;
                     angle = (angle > 180) ? angle - 360 : angle;
                     if (angle < maxBody)
@@ -73,7 +73,7 @@ public class MobileTowerCrane : MonoBehaviour
 
             switch (StateLBow)
             {//Lower Bow
-                case ( int )1:
+                case 1:
                     angle = lBow.transform.localEulerAngles.z;
                     angle = (angle > 180) ? angle - 360 : angle;
                     if (angle < maxLBow)
@@ -91,7 +91,7 @@ public class MobileTowerCrane : MonoBehaviour
             {//Extening/Shrinking
                 // Telescopes by moving both parts one unit per second until part 1 reaches local x
                 // 0; the reverse stops near -0.081.
-                case ( int )1:
+                case 1:
                     if (extendPart1.transform.localPosition.x < 0)
                     {
                         extendPart1.transform.Translate(Vector3.back * Time.deltaTime);
