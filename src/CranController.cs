@@ -101,9 +101,7 @@ public class CranController : MonoBehaviour {
                 if (yAxis > 0.100f)
                 {
                     yAxis -= .05f;
-                    // yAxis stays positive, so this equals yAxis.
-                    float temp = Mathf.Abs(0 - yAxis);
-                    rope.transform.localScale = new Vector3(rope.transform.localScale.x, temp, rope.transform.localScale.z);
+                    rope.transform.localScale = new Vector3(rope.transform.localScale.x, yAxis, rope.transform.localScale.z);
                 }
             }
 
@@ -112,8 +110,7 @@ public class CranController : MonoBehaviour {
                 if (yAxis < 10.61559f)
                 {
                     yAxis += 0.05f;
-                    float temp = Mathf.Abs(0 - yAxis);
-                    rope.transform.localScale = new Vector3(rope.transform.localScale.x, temp, rope.transform.localScale.z);
+                    rope.transform.localScale = new Vector3(rope.transform.localScale.x, yAxis, rope.transform.localScale.z);
                 }
             }
         }

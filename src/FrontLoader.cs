@@ -64,7 +64,7 @@ public class FrontLoader : MonoBehaviour
 
     public void DestroyWalls(GameObject other)
     {
-        GameObject b = Instantiate(bricksPrefab, other.transform.position, Quaternion.identity);
+        Instantiate(bricksPrefab, other.transform.position, Quaternion.identity);
         
         Destroy(other.gameObject);
         totalObject--;
@@ -104,7 +104,7 @@ public class FrontLoader : MonoBehaviour
         // next line.
         Destroy(other.gameObject);
         totalObject--;
-        GameObject b = Instantiate(breakStonePrefab, other.transform.position, Quaternion.identity);
+        Instantiate(breakStonePrefab, other.transform.position, Quaternion.identity);
     }
     IEnumerator SwitchToExcvator()
     {

@@ -122,14 +122,12 @@ public class MobileCran : MonoBehaviour
                 // Extending has no upper bound, so the rod grows as long as the button is held;
                 // retracting stops at the starting value.
                 yAxis += 0.05f;
-                float normIn = Mathf.Abs(0f - yAxis);
-                cranRod.transform.localScale = new Vector3(cranRod.transform.localScale.x, normIn, cranRod.transform.localScale.z);
+                cranRod.transform.localScale = new Vector3(cranRod.transform.localScale.x, yAxis, cranRod.transform.localScale.z);
                 break;
             case -1:
                 if (yAxis <= 0.3210275f) break;
                 yAxis -= 0.05f;
-                float norm = Mathf.Abs(0f - yAxis);
-                cranRod.transform.localScale = new Vector3(cranRod.transform.localScale.x, norm, cranRod.transform.localScale.z);
+                cranRod.transform.localScale = new Vector3(cranRod.transform.localScale.x, yAxis, cranRod.transform.localScale.z);
                 break;
         }
 
@@ -138,8 +136,7 @@ public class MobileCran : MonoBehaviour
             // Rope shortens by 0.01 per step down to a floor of 0.1.
             if (yAxis1 <= 0.1f) return;
             yAxis1 -= 0.01f;
-            float norm1 = Mathf.Abs(0f - yAxis1);
-            rope.transform.localScale = new Vector3(rope.transform.localScale.x, norm1, rope.transform.localScale.z);
+            rope.transform.localScale = new Vector3(rope.transform.localScale.x, yAxis1, rope.transform.localScale.z);
         }
 
         if (DownUpStat == 1)
@@ -154,8 +151,7 @@ public class MobileCran : MonoBehaviour
             // Rope length is capped at about 1.03.
             if (yAxis1 >= 1.033676f) return;
             yAxis1 += 0.01f;
-            float norm1 = Mathf.Abs(0f - yAxis1);
-            rope.transform.localScale = new Vector3(rope.transform.localScale.x, norm1, rope.transform.localScale.z);
+            rope.transform.localScale = new Vector3(rope.transform.localScale.x, yAxis1, rope.transform.localScale.z);
 
         }
     }

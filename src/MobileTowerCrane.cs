@@ -115,16 +115,14 @@ public class MobileTowerCrane : MonoBehaviour
             {
                 if (yAxis <= 0.005611429f) return;
                 yAxis -= 0.0001f;
-                float norm1 = Mathf.Abs(0f - yAxis);
-                rope.transform.localScale = new Vector3(rope.transform.localScale.x, norm1, rope.transform.localScale.z);
+                rope.transform.localScale = new Vector3(rope.transform.localScale.x, yAxis, rope.transform.localScale.z);
             }
 
             if (DownUpStat == -1)
             {
                 if (yAxis >= 0.01652665f) return;
                 yAxis += 0.0001f;
-                float norm1 = Mathf.Abs(0f - yAxis);
-                rope.transform.localScale = new Vector3(rope.transform.localScale.x, norm1, rope.transform.localScale.z);
+                rope.transform.localScale = new Vector3(rope.transform.localScale.x, yAxis, rope.transform.localScale.z);
             }
         }
     }

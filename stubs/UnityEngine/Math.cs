@@ -1,4 +1,4 @@
-// Stand-in for Unity's engine (UnityEngine): Vector3, Vector2, Quaternion, Mathf, Random and Time.
+// Stand-in for Unity's engine (UnityEngine): Vector3, Vector2, Quaternion, Random and Time.
 using System;
 
 namespace UnityEngine
@@ -116,11 +116,6 @@ namespace UnityEngine
             var p = q * new Quaternion(v.x, v.y, v.z, 0) * Inverse(q);
             return new Vector3(p.x, p.y, p.z);
         }
-    }
-
-    public static class Mathf
-    {
-        public static float Abs(float f) => Math.Abs(f);
     }
 
     public static class Random
