@@ -123,8 +123,8 @@ public class Buildozer : MonoBehaviour
             this.gameObject.GetComponent<RCC_CarControllerV3>().canControl = false;
             handMesh.SetActive(true);
             isStart = true;
-            GameObject temP = Instantiate(loadParticles, other.transform.position, Quaternion.identity);
-            Destroy(temP,5f);
+            GameObject tempParticles = Instantiate(loadParticles, other.transform.position, Quaternion.identity);
+            Destroy(tempParticles,5f);
             // The scooped pile disappears after 1 s, while the front is still rotating.
             Destroy(other.gameObject, 1f);
 
@@ -154,10 +154,10 @@ public class Buildozer : MonoBehaviour
             hand.transform.DOLocalRotate(new Vector3(handAngleMax, 0f, 0f), 2f).OnComplete(() =>
             {
                 this.gameObject.GetComponent<RCC_CarControllerV3>().canControl = true;
-                GameObject tempPAaricles = Instantiate(unloadParticles, hand.transform.position, hand.transform.rotation); //unload particles 
-                tempPAaricles.transform.parent = hand.transform;
-                tempPAaricles.transform.localPosition = new Vector3(0, 0, 0.85f);
-                Destroy(tempPAaricles, 5f);
+                GameObject tempParticles = Instantiate(unloadParticles, hand.transform.position, hand.transform.rotation); //unload particles 
+                tempParticles.transform.parent = hand.transform;
+                tempParticles.transform.localPosition = new Vector3(0, 0, 0.85f);
+                Destroy(tempParticles, 5f);
                 handMesh.SetActive(false);
 
                 // Arm returns to rest 6 s after the dump, over 2 s.

@@ -3,7 +3,7 @@ using UnityEngine;
 public class CollisionDetector : MonoBehaviour {
 
     bool moveUp;
-    GameObject upCommingObject;
+    GameObject upComingObject;
 
     /// <summary>
     /// Fires every physics step while inside, so the reference stays set until OnTriggerExit clears
@@ -13,7 +13,7 @@ public class CollisionDetector : MonoBehaviour {
     {
         if(other.gameObject.name == "UpComing")
         {
-            upCommingObject = other.gameObject;
+            upComingObject = other.gameObject;
             moveUp = true;
         }
     }
@@ -22,19 +22,19 @@ public class CollisionDetector : MonoBehaviour {
     {
         if (other.gameObject.name == "UpComing")
         {
-            upCommingObject = null;
+            upComingObject = null;
             moveUp = false;
         }
     }
 
     void Update()
     {
-        if(moveUp==true && upCommingObject)
+        if(moveUp==true && upComingObject)
         {
             // The object is pushed upward at 10 units/s only while its local Y is at or above 8.
-            if (upCommingObject.transform.localPosition.y >= 8)
+            if (upComingObject.transform.localPosition.y >= 8)
             {
-                upCommingObject.transform.Translate(Vector3.up * 10 * Time.deltaTime);
+                upComingObject.transform.Translate(Vector3.up * 10 * Time.deltaTime);
             }
         }
     }

@@ -83,9 +83,9 @@ public class FrontLoader : MonoBehaviour
     }
     public void DestroyWood(GameObject other)
     {
-        GameObject b = Instantiate(woodPrefab, other.transform.position, Quaternion.identity);
+        GameObject wood = Instantiate(woodPrefab, other.transform.position, Quaternion.identity);
         // Wood debris removes itself after 2 s.
-        Destroy(b, 2);
+        Destroy(wood, 2);
         Destroy(other.gameObject);
         totalObject--;
         // The count goes below zero because the wood parts were never counted. From 4 at the wood
@@ -129,9 +129,9 @@ public class FrontLoader : MonoBehaviour
         totalObject = GameObject.FindGameObjectsWithTag("PickAble").Length;
         forkLifter.GetComponent<PalletJack>().totalObjects = totalObject;
         FindObjectOfType<GameManager>().BlinkingScreen();
-        StartCoroutine(WaitToSwitchToForLifter());
+        StartCoroutine(WaitToSwitchToForkLifter());
     }
-    IEnumerator WaitToSwitchToForLifter()
+    IEnumerator WaitToSwitchToForkLifter()
     {
         yield return new WaitForSeconds(2.5f);
         driveControls.SetActive(true);

@@ -129,13 +129,13 @@ public class HandlingFirstLevel : MonoBehaviour
     public void BtnSkip()
     {
         FindObjectOfType<GameManager>().BlinkingScreen();
-        StartCoroutine(WaittoSkip());
+        StartCoroutine(WaitToSkip());
         if (conversationPanel.activeInHierarchy)
         {
             conversationPanel.SetActive(false);
         }
     }
-    IEnumerator WaittoSkip()
+    IEnumerator WaitToSkip()
     {
         yield return new WaitForSeconds(1.5f);
         Destroy(talkingCharacters.gameObject);

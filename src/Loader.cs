@@ -119,7 +119,7 @@ public class Loader : MonoBehaviour
             }
         });
     }
-    IEnumerator WaitTocomplete()
+    IEnumerator WaitToComplete()
     {
         yield return new WaitForSeconds(90);
         FindObjectOfType<GameManager>().LevelComplete();
@@ -144,12 +144,12 @@ public class Loader : MonoBehaviour
             {
                 FindObjectOfType<GameManager>().BlinkingScreen();
 
-                StartCoroutine(SwitchToMobileTowerCrane());
+                StartCoroutine(SwitchToTowerCrane());
             }
 
         }
     }
-    IEnumerator SwitchToMobileTowerCrane()
+    IEnumerator SwitchToTowerCrane()
     {
         yield return new WaitForSeconds(1.5f);
         level10HideObjects.SetActive(false);
